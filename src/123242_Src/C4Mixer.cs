@@ -7,6 +7,7 @@ namespace NPCDataMixer
     {
         static void Main(string[] args)
         {
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
             long lgOriC1, lgOriC4;
             string[][] t_ori = new string[7000][];
             string[][] t_ori4 = new string[7000][];
