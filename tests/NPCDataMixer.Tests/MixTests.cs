@@ -29,11 +29,13 @@ namespace NPCDataMixer.Tests
             c4[59] = "additional_make_list={}";
             c4[60] = "additional_make_multi_list={{{{[adena];21;44;100}};70};{{{[bone_piece];1;1;100}};20}}";
             string other = string.Join("\t", Row("c1b_", 57, "20002"));
-            File.WriteAllText(Path.Combine(dir, "c4.txt"), string.Join("\t", c4) + "\r\n");
-            File.WriteAllText(Path.Combine(dir, "c1.txt"), string.Join("\t", Row("c1_", 57, "20001")) + "\n" + other + "\n");
+            string c4File = Path.Combine(dir, "c4.txt");
+            string c1File = Path.Combine(dir, "c1.txt");
+            File.WriteAllText(c4File, string.Join("\t", c4) + "\r\n");
+            File.WriteAllText(c1File, string.Join("\t", Row("c1_", 57, "20001")) + "\n" + other + "\n");
             string output = Path.Combine(dir, "new.txt");
 
-            Console.SetIn(new StringReader(Path.Combine(dir, "c4.txt") + "\n" + Path.Combine(dir, "c1.txt") + "\n" + output + "\n2\n"));
+            Console.SetIn(new StringReader(c4File + "\n" + c1File + "\n" + output + "\n2\n"));
             Assembly.Load("NPCDataMixer").EntryPoint.Invoke(null, new object[] { new string[0] });
 
             string[] lines = File.ReadAllLines(output);
