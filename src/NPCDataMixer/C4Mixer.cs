@@ -59,7 +59,7 @@ namespace NPCDataMixer
         {
             for (long i = 0; i < lgC1; i++)
             {
-                long d = Bus(c1[i][2], c4, 2, lgC4);
+                long d = FindRow(c1[i][2], c4, 2, lgC4);
                 if (d != -1)
                 {
                     // exp
@@ -85,7 +85,7 @@ namespace NPCDataMixer
             }
         }
             
-        static long Bus(string b, string[][] t, int ind, long lg)
+        static long FindRow(string b, string[][] t, int ind, long lg)
         {
             long i = 0;
             bool found = false;
