@@ -152,7 +152,7 @@ namespace NPCDataMixer
                         n += s[i++];
                     o = ChanceMod(n,rate);
                     o += s[i];
-                    a += "" + o;
+                    a += o;
                     i++;
                 }
             }
@@ -199,10 +199,7 @@ namespace NPCDataMixer
 
         static string CalcNums(string s,string drop, int rate)
         {
-            string a = "";
-            string[] n = new string[3];
-            char[] div = new char[] { ';' };
-            n=s.Split(div);
+            string[] n = s.Split(';');
             if (drop == "adena")
             {
                 n[0] = "" + (rate * float.Parse(n[0]));
@@ -211,8 +208,7 @@ namespace NPCDataMixer
             n[2] = "" + (rate * float.Parse(FixNum(n[2])));
             if (float.Parse(n[2]) > 100)
                 n[2] = "100";
-            a += "" + n[0] + ";" + n[1] + ";" + n[2];
-            return FixNum(a);
+            return FixNum(n[0] + ";" + n[1] + ";" + n[2]);
             
         }
 
